@@ -331,6 +331,7 @@ public class GameController : MonoBehaviour
         gameStatus = GameStatus.Play;
 
         radar = cameraController.GetComponent<Radar>();
+        radar.target = target;
         radar.arrow.gameObject.SetActive(true);
 
         distanceGo.SetActive(true);
@@ -356,6 +357,7 @@ public class GameController : MonoBehaviour
         gameStatus = GameStatus.Play;
 
         radar = cameraController.GetComponent<Radar>();
+        radar.target = target;
         radar.arrow.gameObject.SetActive(true);
 
         distanceGo.SetActive(true);

@@ -173,6 +173,7 @@ public class StartGameManager : MonoBehaviour {
 		levelSwitchList[levelIndex].gameObject.SetActive(true);
 		levelImageList[levelIndex].gameObject.SetActive(true);
 		
+		GameController.levelName = levelData[levelIndex].levelName;
 		levelPointText.text = levelData[levelIndex].point.ToString();
 		levelTimeText.text = levelData[levelIndex].time.ToString();
 	}
@@ -191,8 +192,6 @@ public class StartGameManager : MonoBehaviour {
 			levelSwitchList[levelIndex-1].gameObject.SetActive(false);
 		    levelSwitchList[levelIndex].gameObject.SetActive(true);
 			
-			// levelName changes only when switching levels; ResetLevelPanel does not set it for
-			// level 0.
 			GameController.levelName = levelData[levelIndex].levelName;
 			Debug.Log("当前选择关卡："+ GameController.levelName);
 			

@@ -93,7 +93,7 @@ static class Program
                 {
                     var name = string.Join(" ", args);
                     var go = Engine.objects.FirstOrDefault(g => g.name == name) ?? throw new Exception("no object " + name);
-                    Console.WriteLine(name + (go.activeInHierarchy ? " active" : " inactive") + " position=" + go.transform.position + " angles=" + go.transform.eulerAngles);
+                    Console.WriteLine(name + (go.activeSelf ? " active" : " inactive") + " position=" + go.transform.position + " angles=" + go.transform.eulerAngles);
                     foreach (var component in go.GetComponents<Component>().Where(c => c is not Transform))
                     {
                         var fields = component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + Format(f.GetValue(component)));

@@ -32,7 +32,7 @@ static class Scenes
         foreach (var levelName in new[] { "AllCarLevel", "BusLevel" })
         {
             var level = Make(levelName);
-            Make("Finish", level, new Vector3(0, 0.5f, 250)).AddComponent<LevelComplete>();
+            Trigger<LevelComplete>("Finish", level, new Vector3(0, 0.5f, 250));
             Zones(level);
             var traffic = Make("Traffic", level, new Vector3(4, 0.5f, 30));
             traffic.AddComponent<Rigidbody>();
@@ -45,11 +45,10 @@ static class Scenes
             var manager = Make("Checkpoints", level).AddComponent<LevelManager>();
             for (int k = 1; k <= Checkpoints(i); k++)
             {
-                Make("Checkpoint_" + k, manager.gameObject, new Vector3(0, 0.5f, 40 * k)).AddComponent<TargetTrigger>();
+                Trigger<TargetTrigger>("Checkpoint_" + k, manager.gameObject, new Vector3(0, 0.5f, 40 * k));
             }
             manager.startTrs = Make("Start", level, new Vector3(10, 0.5f, 0)).transform;
-            var finish = Make("Finish", level, new Vector3(0, 0.5f, 40 * Checkpoints(i) + 40));
-            finish.AddComponent<LevelComplete>();
+            var finish = Trigger<LevelComplete>("Finish", level, new Vector3(0, 0.5f, 40 * Checkpoints(i) + 40)).gameObject;
             finish.SetActive(false);
             manager.completeGo = finish.transform;
             Zones(level);
@@ -58,6 +57,13 @@ static class Scenes
     }
 
     static int Checkpoints(int level) => level + 2;
+
+    static T Trigger<T>(string name, GameObject parent, Vector3 position) where T : Component
+    {
+        var trigger = Make(name, parent, position);
+        trigger.AddComponent<Collider>();
+        return trigger.AddComponent<T>();
+    }
 
     static GameObject Make(string name, GameObject parent = null, Vector3 position = default)
     {
@@ -83,8 +89,8 @@ static class Scenes
 
     static void Zones(GameObject level)
     {
-        Make("DeathZone", level, new Vector3(0, -5, 100)).AddComponent<OnDeath>();
-        Make("RepairZone", level, new Vector3(-4, 0.5f, 60)).AddComponent<ModifVehicle>();
+        Trigger<OnDeath>("DeathZone", level, new Vector3(0, -5, 100));
+        Trigger<ModifVehicle>("RepairZone", level, new Vector3(-4, 0.5f, 60));
     }
 
     static SettingManager Settings()

@@ -130,6 +130,7 @@ static class Program
         Component component => component.name,
         string s => "\"" + s + "\"",
         float f => f.ToString("0.##", CultureInfo.InvariantCulture),
+        Color c => "(" + string.Join(", ", new[] { c.r, c.g, c.b, c.a }.Select(v => Format(v))) + ")",
         IList list => "[" + string.Join(", ", list.Cast<object>().Select(Format)) + "]",
         LevelData level => level.levelName + " " + level.point + " " + level.time,
         _ => value.ToString(),

@@ -58,13 +58,7 @@ namespace UnityEngine
             {
                 Report(e is TargetInvocationException ? e.InnerException : e, "input");
             }
-            foreach (var b in Live().Where(b => b.started).ToList())
-            {
-                if (b.isLive)
-                {
-                    Send(b, "Update");
-                }
-            }
+            SendToStarted("Update");
             foreach (var c in coroutines.ToList())
             {
                 if (!c.owner || !c.owner.gameObject.activeInHierarchy || (Ready(c) && !Step(c)))
@@ -72,13 +66,7 @@ namespace UnityEngine
                     coroutines.Remove(c);
                 }
             }
-            foreach (var b in Live().Where(b => b.started).ToList())
-            {
-                if (b.isLive)
-                {
-                    Send(b, "LateUpdate");
-                }
-            }
+            SendToStarted("LateUpdate");
             Time.now += Time.deltaTime;
             Time.sinceLoad += Time.deltaTime;
         }
@@ -101,6 +89,17 @@ namespace UnityEngine
             foreach (var go in objects.ToList())
             {
                 Wake(go);
+            }
+        }
+
+        static void SendToStarted(string message)
+        {
+            foreach (var b in Live().Where(b => b.started).ToList())
+            {
+                if (b.isLive)
+                {
+                    Send(b, message);
+                }
             }
         }
 

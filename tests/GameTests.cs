@@ -6,8 +6,12 @@ using Xunit;
 
 public class GameTests
 {
-    const string touchQuickRace = "click SettingManager.SelectTouch\nclick StartGameManager.QuickMatch\nwait 1.1\nclick StartGameManager.StartRace\nwait 0.1\n";
-    const string levelRace = "click StartGameManager.LevelMatch\nwait 1.1\nclick StartGameManager.LevelNextGarage\nclick StartGameManager.StartRace\nwait 0.1\n";
+    static readonly string touchQuickRace = TouchRace("QuickMatch");
+    static readonly string levelRace = LevelRace("");
+
+    static string TouchRace(string mode) => "click SettingManager.SelectTouch\nclick StartGameManager." + mode + "\nwait 1.1\nclick StartGameManager.StartRace\nwait 0.1\n";
+
+    static string LevelRace(string onLevelPanel) => "click StartGameManager.LevelMatch\nwait 1.1\n" + onLevelPanel + "click StartGameManager.LevelNextGarage\nclick StartGameManager.StartRace\nwait 0.1\n";
 
     /// <summary>
     /// Runs the example with these actions, one a line, and returns what each action printed.
@@ -176,12 +180,12 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData("click StartGameManager.QuickMatch", "Car_1(Clone) active position=(0.00, 1.50, 20.40) angles=(0.00, 0.00, 0.00)")]
-    [InlineData("click StartGameManager.BusMatch", "Bus_1(Clone) active position=(0.00, 0.50, 0.00) angles=(0.00, 0.00, 0.00)")]
+    [InlineData("QuickMatch", "Car_1(Clone) active position=(0.00, 1.50, 20.40) angles=(0.00, 0.00, 0.00)")]
+    [InlineData("BusMatch", "Bus_1(Clone) active position=(0.00, 0.50, 0.00) angles=(0.00, 0.00, 0.00)")]
     public void ResetFadesThenPlacesTheCarByMode(string mode, string placed)
     {
         var player = placed.Split(' ')[0];
-        var o = Play("click SettingManager.SelectTouch\n" + mode + "\nwait 1.1\nclick StartGameManager.StartRace\nwait 0.1\npress Btn_Accel\nwait 2\nrelease Btn_Accel\nwait 2\nclick GameController.ResetPlayer\nwait 0.5\nlook\nwait 1.6\nlook " + player);
+        var o = Play(TouchRace(mode) + "press Btn_Accel\nwait 2\nrelease Btn_Accel\nwait 2\nclick GameController.ResetPlayer\nwait 0.5\nlook\nwait 1.6\nlook " + player);
         Assert.Contains("ResetImage alpha=0.52", Lines(o[11]));
         Assert.StartsWith(placed, o[13]);
     }
@@ -197,7 +201,7 @@ public class GameTests
     [Fact]
     public void CheckpointsOpenTheFinishAndItsTimeIsSavedForTheLevel()
     {
-        var o = Play("click StartGameManager.LevelMatch\nwait 1.1\nclick StartGameManager.NextLevel\nclick StartGameManager.LevelNextGarage\nclick StartGameManager.StartRace\nwait 0.1\n"
+        var o = Play(LevelRace("click StartGameManager.NextLevel\n")
             + "enter Checkpoint_1\nenter Checkpoint_2\nlook\nenter Checkpoint_3\nlook\nwait 1\nenter Finish\nwait 2.1\nlook\n"
             + "click GameController.BackStartGame\nwait 0.1\nclick StartGameManager.LevelMatch\nwait 1.1\nlook\nclick StartGameManager.NextLevel\nlook\nclick StartGameManager.NextLevel\nlook");
         var two = Lines(o[8]);
@@ -240,7 +244,7 @@ public class GameTests
     [InlineData("BusMatch")]
     public void RadarArrowPointsAtTheTarget(string mode)
     {
-        var o = Play("click SettingManager.SelectTouch\nclick StartGameManager." + mode + "\nwait 1.1\nclick StartGameManager.StartRace\nwait 0.1\nlook Arrow\npress Btn_Accel\npress Btn_Right\nwait 2\nlook Arrow");
+        var o = Play(TouchRace(mode) + "look Arrow\npress Btn_Accel\npress Btn_Right\nwait 2\nlook Arrow");
         Assert.Contains("position=(0.00, 5.28, -0.90) angles=(1.31, 16.63, 0.00)", o[5]);
         Assert.Contains("position=(8.54, 5.28, 3.86) angles=(1.35, 14.70, 0.00)", o[9]);
     }
@@ -256,7 +260,7 @@ public class GameTests
     [Fact]
     public void LevelPanelResetLoadsTheFirstLevelAgain()
     {
-        var o = Play("click StartGameManager.LevelMatch\nwait 1.1\nclick StartGameManager.NextLevel\nclick StartGameManager.NextLevel\n" + levelRace.Substring(levelRace.IndexOf("click StartGameManager.LevelNextGarage"))
+        var o = Play(LevelRace("click StartGameManager.NextLevel\nclick StartGameManager.NextLevel\n")
             + "click GameController.BackStartGame\nwait 0.1\n" + levelRace + "look");
         var race = Lines(o.Last());
         Assert.Contains("Level_0", race);

@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour
             gameResetImage.color = c;
 
             // The panel appears after a 2 s fade. The save happens only at this point, not in
-            // GameComplete.
+            // GameComplete, and only a level match saves its time.
             if(timer > 2.0f)
             {
                 timer = 0.0f;
@@ -159,7 +159,8 @@ public class GameController : MonoBehaviour
                 gameResetImage.color = new Color(0, 0, 0, 0);
                 gameCompletePanel.SetActive(true);
                 gameCompleteText.text = secondText.text + ":" + minText.text;
-                WriteGameData();
+                if (gameMode == GameMode.LevelMatch)
+                    WriteGameData();
             }
         }
     }

@@ -219,6 +219,14 @@ public class GameTests
     }
 
     [Fact]
+    public void QuickMatchFinishShowsItsTimeAndKeepsTheLevelRecords()
+    {
+        var o = Play(touchQuickRace + "wait 1\nenter Finish\nwait 2.1\nlook\nclick GameController.BackStartGame\nwait 0.1\nclick StartGameManager.LevelMatch\nwait 1.1\nlook LevelTimeText");
+        Assert.Contains("GameCompleteText \"00:01\"", Lines(o[8]));
+        Assert.Contains("text=\"00:00\"", o.Last());
+    }
+
+    [Fact]
     public void LevelDeathReturnsToTheLastCheckpointAndOthersCountNothing()
     {
         var o = Play(levelRace + "enter Checkpoint_1\nenter DeathZone\nwait 2.1\nlook Car_1(Clone)\nenter Checkpoint_2 RepairZone\nenter DeathZone RepairZone\nlook");

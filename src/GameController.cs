@@ -60,7 +60,7 @@ public class GameController : MonoBehaviour
     private bool isResetGame;
     private bool isLevelComplete;
     private float timer;
-    private float ahpla;
+    private float alpha;
     private float distance;
 
     private static Dictionary<string, int> cs;
@@ -117,8 +117,8 @@ public class GameController : MonoBehaviour
         {
             timer += Time.deltaTime;
 
-            ahpla += Time.deltaTime;
-            Color c = new Color(0, 0, 0, ahpla);
+            alpha += Time.deltaTime;
+            Color c = new Color(0, 0, 0, alpha);
             gameResetImage.color = c;
 
             if(timer > 1.0f)
@@ -144,8 +144,8 @@ public class GameController : MonoBehaviour
         {
             timer += Time.deltaTime;
 
-            ahpla += Time.deltaTime;
-            Color c = new Color(0, 0, 0, ahpla);
+            alpha += Time.deltaTime;
+            Color c = new Color(0, 0, 0, alpha);
             gameResetImage.color = c;
 
             // The panel appears after a 2 s fade. The save happens only at this point, not in
@@ -153,7 +153,7 @@ public class GameController : MonoBehaviour
             if(timer > 2.0f)
             {
                 timer = 0.0f;
-                ahpla = 0.0f;
+                alpha = 0.0f;
                 isLevelComplete = false;
 
                 gameResetImage.color = new Color(0, 0, 0, 0);
@@ -178,7 +178,7 @@ public class GameController : MonoBehaviour
         // ResetPlayer showed an interstitial, so the next one is requested here.
         adsManager.RequestInterstitial();
 
-        ahpla = 0.0f;
+        alpha = 0.0f;
         gameResetImage.color = new Color(0, 0, 0, 0);
 
         if (gameMode == GameMode.LevelMatch)
@@ -213,7 +213,7 @@ public class GameController : MonoBehaviour
 
         adsManager.RequestInterstitial();
 
-        ahpla = 0.0f;
+        alpha = 0.0f;
         gameResetImage.color = new Color(0, 0, 0, 0);
 
         if (gameMode == GameMode.LevelMatch)

@@ -63,7 +63,6 @@ public class GameController : MonoBehaviour
     private float alpha;
     private float distance;
 
-    private static Dictionary<string, int> cs;
     public static string loadSceneName = "MainGame";
 
     void Start()

@@ -84,7 +84,7 @@ public class GameController : MonoBehaviour
             // timeSinceLevelLoad follows scaled time, so the clock stops while Time.timeScale is 0
             // during pause.
             int min = (int)(Time.timeSinceLevelLoad / 60);
-            // secondText holds the minutes and minText holds the seconds. Line 150 and
+            // secondText holds the minutes and minText holds the seconds. The finish panel and
             // WriteGameData join them in that order, so 125 s shows as "02:05".
             secondText.text = min.ToString("D2");
 
